@@ -263,3 +263,36 @@ public class BattleData {
 	public int skillEnergyCount;
 	public int stageIndex;
 }
+
+public enum CancerCellMode
+{
+	Stage,
+	Classic,
+	Hard,
+	Hell,
+}
+
+public struct sCellAbility
+{
+	public int atkValue;
+	public int skillValue;
+	public Vector3 skillPos;
+}
+
+// A struct, so GameController changes only its own copy.
+public struct sCancerCellAppear
+{
+	public int normal, treatment, defense;
+}
+
+public struct sCancerCellStage
+{
+	public sData[] data;
+
+	public struct sData
+	{
+		public int posIndex;
+		public int role;
+		public int hp;
+	}
+}

@@ -61,3 +61,8 @@ public class CancerCellDefense : CancerCellBase
         block.gameObject.SetActive(false);
     }
 }
+
+public enum eAttackCellStatus
+{
+    Run,
+}

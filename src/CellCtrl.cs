@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using UnityEngine.SocialPlatforms;
 
 public class CellCtrl : MonoBehaviour
 {
@@ -160,4 +159,22 @@ public class CellCtrl : MonoBehaviour
         isLink = true;
         selectEffect.SetActive(true);
     }
+}
+
+public enum CellAttributes
+{
+    Water,
+    Fire,
+    Wood,
+    Light,
+    Dark,
+}
+
+public enum BeadStatus
+{
+    Idle,
+    Enemy,
+    Friend,
+    Attack,
+    Close,
 }

@@ -1682,3 +1682,19 @@ public class GameController : MonoBehaviour
         return cellSprite[(int)value];
     }
 }
+
+[System.Serializable]
+public class SPoint
+{
+    public Transform pointTrans;
+    public CellCtrl cellCtrl;
+    public CancerCellBase bossCtrl;
+    public bool isBoss;
+}
+
+[System.Serializable]
+public class SUIBeadAbility
+{
+    public Text levelText, atkText, skillText, goldText;
+    public Animator anim;
+}

@@ -137,16 +137,16 @@ public class SelectModeCtrl : MonoBehaviour {
         switch (BattleData.instance.mode)
         {
             case CancerCellMode.Stage:
-                K_GPGController.ShowLeaderboard("LEADERBOARD_ID_STAGE");
+                K_GPGController.ShowLeaderboard("YOUR_STAGE_LEADERBOARD_ID");
                 break;
             case CancerCellMode.Classic:
-                K_GPGController.ShowLeaderboard("LEADERBOARD_ID_CLASSIC");
+                K_GPGController.ShowLeaderboard("YOUR_CLASSIC_LEADERBOARD_ID");
                 break;
             case CancerCellMode.Hard:
-                K_GPGController.ShowLeaderboard("LEADERBOARD_ID_HARD");
+                K_GPGController.ShowLeaderboard("YOUR_HARD_LEADERBOARD_ID");
                 break;
             case CancerCellMode.Hell:
-                K_GPGController.ShowLeaderboard("LEADERBOARD_ID_HELL");
+                K_GPGController.ShowLeaderboard("YOUR_HELL_LEADERBOARD_ID");
                 break;
             // Modes without a case open no leaderboard.
             default:

@@ -150,3 +150,9 @@ public class SkillEnergyCtrl : MonoBehaviour {
         GameController.instance.SetGameStatus(GameStatus.GameStart);
     }
 }
+
+public enum eSkillEnergy
+{
+    Idle,
+    RunEnergy,
+}

@@ -189,3 +189,10 @@ public struct TeachTextData
         this.alignment = alignment;
     }
 }
+
+public enum TeachAlignment
+{
+    Left,
+    Mid,
+    Right,
+}

@@ -54,3 +54,9 @@ public class TreatmentEffectCtrl : MonoBehaviour {
         anim.Play(value.ToString());
     }
 }
+
+public enum TreatmentEffectStatus
+{
+    Idle,
+    Treatment,
+}

@@ -70,3 +70,9 @@ public class K_ClientData  {
         this.Save();
     }
 }
+
+public enum Language
+{
+    Chinese,
+    English,
+}
