@@ -45,6 +45,7 @@ public class K_ClientData  {
     public void InitialPlayerData()
     {
         this.playerData = new K_PlayerData();
+        K_PlayerData.instance = this.playerData;
         this.Save();
     }
 
