@@ -94,9 +94,12 @@ public class JobTests
         Assert.True(gc.point[35].cellCtrl.enemy.activeSelf);
         Assert.Contains("Perfect", player.Screen());
 
+        int cells = EnginePlayer.sceneObjects.Count(o => o.name == "Cell");
+
         string screen = player.Run("drag 2,0 3,0");
 
         Assert.Equal(200 - 2 * 2 * 3, Play.Boss(3, 0).hp);
+        Assert.Equal(cells, EnginePlayer.sceneObjects.Count(o => o.name == "Cell"));
         Assert.Equal("2", gc.comboCtrl.comboText.digit[0].sprite.name);
         Assert.Same(top, gc.point[14].cellCtrl);
         Assert.All(gc.point, p => Assert.True(p.isBoss ? p.bossCtrl : p.cellCtrl && !p.cellCtrl.isClose));

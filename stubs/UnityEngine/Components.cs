@@ -1,7 +1,6 @@
 // Stand-in for the Unity engine (not the engine): camera and screen, renderers, sprites, text
 // meshes, the Animator and audio. Nothing is drawn or heard; the example prints the screen as text.
 using System;
-using System.Collections.Generic;
 using System.Linq;
 
 namespace UnityEngine
@@ -68,7 +67,7 @@ namespace UnityEngine
     }
 
     /// <summary>
-    /// Keeps the state played and the bools set. What a clip does to objects is asset data: the prefab
+    /// Keeps the state played. What a clip does to objects is asset data: the prefab
     /// gives its Animator callbacks, told each state played and each bool set.
     /// </summary>
     public class Animator : Behaviour
@@ -76,7 +75,6 @@ namespace UnityEngine
         public Action<Animator, string> onPlay;
         public Action<Animator, string, bool> onBool;
         string state = "";
-        readonly Dictionary<string, bool> bools = new Dictionary<string, bool>();
 
         public void Play(string stateName)
         {
@@ -84,13 +82,8 @@ namespace UnityEngine
             onPlay?.Invoke(this, stateName);
         }
 
-        public void SetBool(string name, bool value)
-        {
-            bools[name] = value;
-            onBool?.Invoke(this, name, value);
-        }
+        public void SetBool(string name, bool value) => onBool?.Invoke(this, name, value);
 
-        public bool GetBool(string name) => bools.TryGetValue(name, out bool value) && value;
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) => new AnimatorStateInfo { state = state };
     }
 

@@ -97,14 +97,14 @@ namespace UnityEngine
     /// <summary>Position, z rotation and scale, local to the parent.</summary>
     public class Transform : Component
     {
-        public Vector3 localPosition;
+        internal Vector3 localPosition;
         public Vector3 localScale = Vector3.one;
-        public float localAngle;
+        internal float localAngle;
         internal readonly List<Transform> children = new List<Transform>();
 
         public Transform parent { get; private set; }
 
-        public void SetParent(Transform value, bool worldPositionStays = true)
+        public void SetParent(Transform value, bool worldPositionStays)
         {
             Vector3 world = position;
             parent?.children.Remove(this);

@@ -105,7 +105,6 @@ namespace UnityEngine
                 case bool b: w.WriteBooleanValue(b); break;
                 case Enum e: w.WriteNumberValue(Convert.ToInt64(e)); break;
                 case int i: w.WriteNumberValue(i); break;
-                case float f: w.WriteNumberValue(f); break;
                 case IList list:
                     w.WriteStartArray();
                     foreach (object item in list) Write(w, item);
@@ -130,7 +129,6 @@ namespace UnityEngine
             if (type == typeof(bool)) return e.GetBoolean();
             if (type.IsEnum) return Enum.ToObject(type, e.GetInt64());
             if (type == typeof(int)) return e.GetInt32();
-            if (type == typeof(float)) return e.GetSingle();
             if (type.IsArray)
             {
                 Array array = Array.CreateInstance(type.GetElementType(), e.GetArrayLength());
