@@ -12,7 +12,7 @@ namespace Example
     /// </summary>
     public static class Scenes
     {
-        public static readonly string[] Colours = { "Water", "Fire", "Wood", "Light", "Dark" };
+        static readonly string[] Colours = { "Water", "Fire", "Wood", "Light", "Dark" };
         /// <summary>Set when the warning animation plays; the screen shows it once.</summary>
         public static bool warning;
 
