@@ -19,7 +19,8 @@ static class Play
     /// <summary>A first start: no saved data.</summary>
     public static GamePlayer New(int seed = 3, string scene = "Login", int width = 720, int height = 1280, int spawnType = 0)
     {
-        EnginePlayer.prefsPath = Path.Combine(Path.GetTempPath(), "prefs-" + Guid.NewGuid() + ".json");
+        EnginePlayer.prefsPath = Path.Combine(Path.GetTempPath(), "prefs-" + Environment.ProcessId + ".json");
+        PlayerPrefs.DeleteAll();
         return Restart(seed, scene, width, height, spawnType);
     }
 
