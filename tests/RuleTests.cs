@@ -116,6 +116,27 @@ public class RuleTests
         Assert.True(Play.gc.point[other].bossCtrl.isIceEnable);
     }
 
+    [Theory]
+    [InlineData(CellAttributes.Water, false, 100, 0, "ICE_ALL", true)]
+    [InlineData(CellAttributes.Water, false, 100, 100, "ICE_ALL", false)]
+    [InlineData(CellAttributes.Fire, false, 1, 1, "FIRE_MULTI_KILL", true)]
+    [InlineData(CellAttributes.Fire, false, 1, 100, "FIRE_MULTI_KILL", false)]
+    [InlineData(CellAttributes.Light, false, 1, 1, "LIGHT_MULTI_KILL", true)]
+    [InlineData(CellAttributes.Wood, false, 1, 0, "WOOD_KILL", true)]
+    [InlineData(CellAttributes.Wood, false, 100, 0, "WOOD_KILL", false)]
+    [InlineData(CellAttributes.Dark, true, 1, 0, "DARK_BARRIER_KILL", true)]
+    [InlineData(CellAttributes.Dark, false, 1, 0, "DARK_BARRIER_KILL", false)]
+    public void EachColourReportsItsAchievementOnlyWhenEarned(CellAttributes colour, bool crossLight, int targetHp, int secondHp, string id, bool earned)
+    {
+        // The second cancer cell stands beside the target: in the fire splash and the light ray.
+        GamePlayer player = secondHp > 0 ? Play.Stage(1, (0, 0, targetHp), (1, 0, secondHp)) : Play.Stage(1, (0, 0, targetHp));
+        Play.Paint(colour >= CellAttributes.Light ? CellAttributes.Water : CellAttributes.Light,
+            (2, 0, colour), (1, 0, crossLight ? CellAttributes.Light : colour));
+        player.Run("drag 2,0 1,0 0,0");
+
+        Assert.Equal(earned, Play.log.ToString().Contains("achievement YOUR_" + id + "_ACHIEVEMENT_ID"));
+    }
+
     [Fact]
     public void TreatmentHealsOnePercentAtLeastFivePerTreatmentCell()
     {
