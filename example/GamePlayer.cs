@@ -152,12 +152,12 @@ namespace Example
             for (int row = 0; row < 7; row++)
             {
                 StringBuilder line = new StringBuilder(row + " ");
-                for (int col = 0; col < 7; col++) line.Append(Point(gc.point[row * 7 + col]).PadRight(12));
+                for (int col = 0; col < 7; col++) line.Append(Describe(gc.point[row * 7 + col]).PadRight(12));
                 s.AppendLine(line.ToString().TrimEnd());
             }
         }
 
-        static string Point(SPoint p)
+        static string Describe(SPoint p)
         {
             if (p.isBoss && p.bossCtrl)
             {
