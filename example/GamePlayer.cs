@@ -62,12 +62,12 @@ namespace Example
             SkillEnergyCtrl skill = gc.skillEnergyCtrl;
             switch (w[0])
             {
-                case "mode": return On(select.panel, () => select.OnSelectMode(n), n >= 0 && n < 4);
-                case "start": return On(select.panel, select.OnGameStartBtn);
+                case "mode": return OnMode(() => select.OnSelectMode(n), n >= 0 && n < 4);
+                case "start": return OnMode(select.OnGameStartBtn);
                 // A locked stage button does nothing.
-                case "stage": return On(select.panel, () => { if (select.stageBtns[n - 1].interactable) select.OnStageItemBtn(n - 1); }, n >= 1 && n <= 20);
-                case "leaderboard": return On(select.panel, select.OnLeaderboardBtn);
-                case "achievement": return On(select.panel, select.OnAchievementBtn);
+                case "stage": return OnMode(() => { if (select.stageBtns[n - 1].interactable) select.OnStageItemBtn(n - 1); }, n >= 1 && n <= 20);
+                case "leaderboard": return OnMode(select.OnLeaderboardBtn);
+                case "achievement": return OnMode(select.OnAchievementBtn);
                 case "next": return On(teach.teachPanel, () => teach.OnTeachPageBtn(1));
                 case "prev": return On(teach.teachPanel, () => teach.OnTeachPageBtn(-1));
                 case "continue": return On(setting.settingPanel, setting.OnContinueBtn);
@@ -94,6 +94,13 @@ namespace Example
             if (!panel.activeInHierarchy) return panel.name + " is not shown.";
             press();
             return null;
+        }
+
+        /// <summary>Presses a button of the mode panel, unless the tutorial covers it.</summary>
+        static string OnMode(Action press, bool valid = true)
+        {
+            GameObject teach = gc.settingCtrl.teachCtrl.teachPanel;
+            return valid && teach.activeInHierarchy ? teach.name + " covers the mode panel." : On(gc.selectModeCtrl.panel, press, valid);
         }
 
         /// <summary>Presses a button of the board screen, unless a panel covers it.</summary>

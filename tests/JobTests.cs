@@ -41,6 +41,7 @@ public class JobTests
         string screen = player.Run("tap");
         Assert.Contains("TeachPanel page 1", screen);
         Assert.Contains("TeachText1 \"How to play\"", screen);
+        Assert.Contains("TeachPanel covers the mode panel.\n", player.Run("mode 1"));
         screen = player.Run("next");
         Assert.Contains("TeachPanel page 2", screen);
         Assert.Contains("TeachText3 \"Water cell\"", screen);
