@@ -16,6 +16,7 @@ public class CellCtrl : MonoBehaviour
     public Transform pointTrans;
     private CellAttributes _CellAttributes;
     private BeadStatus mCellStatus;
+    private Coroutine mUpdatePointCoroutine;
 
     public CellAttributes cellAttributes { get => _CellAttributes; set => _CellAttributes = value; }
 
@@ -140,9 +141,12 @@ public class CellCtrl : MonoBehaviour
     {
         pointIndex = index;
         pointTrans = point;
-        // Each call starts a new move coroutine without stopping the old one, so several may run
-        // at once.
-        StartCoroutine(IE_UpdatePoint());
+        // A new point stops the move toward the old one, so only one move runs at a time.
+        if (mUpdatePointCoroutine != null)
+        {
+            StopCoroutine(mUpdatePointCoroutine);
+        }
+        mUpdatePointCoroutine = StartCoroutine(IE_UpdatePoint());
     }
     IEnumerator IE_UpdatePoint()
     {

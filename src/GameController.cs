@@ -706,6 +706,7 @@ public class GameController : MonoBehaviour
             {
                 SetGameStatus(GameStatus.GameStart);
                 StopCoroutine(mAttackCoroutine);
+                RoundEnd();
                 yield return null;
             }
             RoundEnd();
@@ -811,12 +812,12 @@ public class GameController : MonoBehaviour
                     K_AudioManager.Play(eAudio.CancerCellSplit);
                     yield return new WaitForSeconds(0.3f);
 
-                    // A full board of 49 cancer cells ends the game; the break stops any further
-                    // splits this round.
+                    // A full board of 49 cancer cells ends the game; the yield break stops any
+                    // further splits and ends the enemy turn, so the status stays GameOver.
                     if (cancerCellAL.Count >= 49)
                     {
                         SetGameStatus(GameStatus.GameOver);
-                        break;
+                        yield break;
                     }
                 }
             }

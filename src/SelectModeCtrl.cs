@@ -30,6 +30,7 @@ public class SelectModeCtrl : MonoBehaviour {
         mIsSelectMode = !mIsSelectMode;
         // Any mode change cancels a pending start so the start button works again.
         mIsGameStart = false;
+        CancelInvoke("StartGame");
         if (mode == CancerCellMode.Stage)
             SetStageBtn();
         else

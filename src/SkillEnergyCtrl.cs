@@ -25,6 +25,7 @@ public class SkillEnergyCtrl : MonoBehaviour {
     public Animator energyTextAnim;
     public Animator selectCellPanelAnim;
     private int mSelectCellIndex = 0;
+    private Coroutine mClearCoroutine;
 
     private BattleData battleData = BattleData.instance;
 
@@ -64,8 +65,8 @@ public class SkillEnergyCtrl : MonoBehaviour {
         mSkillEnergyCount = 0;
         SetStatus(eSkillEnergy.Idle);
         // The gauge drains by 0.01 per frame, about 100 frames from full, while the count is
-        // already zero.
-        StartCoroutine(IE_Clear());
+        // already zero; energy collected meanwhile stops the drain.
+        mClearCoroutine = StartCoroutine(IE_Clear());
     }
 
     private IEnumerator IE_Clear()
@@ -79,6 +80,10 @@ public class SkillEnergyCtrl : MonoBehaviour {
 
     private void UpdateImage()
     {
+        if (mClearCoroutine != null)
+        {
+            StopCoroutine(mClearCoroutine);
+        }
         // Fill is count / 20: 10 energy gives 0.5. Above 20 it goes over 1 and the image clamps
         // it.
         image.fillAmount = (1.0f / mSkillEnergyUseMax) * mSkillEnergyCount;

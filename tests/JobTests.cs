@@ -68,7 +68,8 @@ public class JobTests
         string screen = player.Run("mode 1");
         Assert.Contains("ContentText \"經典模式", screen);
         Assert.Contains("EndlessHighestWaveText \"最高波數 / 4\"", screen);
-        player.Run("mode 1");
+        gc.selectModeCtrl.OnGameStartBtn();
+        Assert.Contains("Shown: SelectModePanel", player.Run("mode 1"));
         Assert.Contains("Stages 1:Cleared 2:Open 3:Locked", player.Run("mode 0"));
         Assert.Contains("Shown: SelectModePanel", player.Run("stage 3"));
 
@@ -139,6 +140,7 @@ public class JobTests
         Assert.Equal(49, gc.point.Count(p => p.isBoss));
         Assert.Equal(48, gc.point.Count(p => p.bossCtrl.hp == (int)(115 * 0.7f)));
         Assert.Contains("GameOverPanel", screen);
+        Assert.True(gc.downBg.activeSelf);
     }
 
     [Fact]
@@ -171,6 +173,7 @@ public class JobTests
 
         Assert.Equal(500 - 120 - 20 * (5 + 5), Play.Boss(2, 6).hp);
         Assert.Contains("Energy \"0\"", screen);
+        Assert.Contains("Round \"1\"", screen);
         Assert.DoesNotContain("SelectCellPanel", screen);
         Assert.DoesNotContain("skill targets", screen);
     }

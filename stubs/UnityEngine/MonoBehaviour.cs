@@ -1,6 +1,6 @@
-// Stand-in for the Unity engine (not the engine): MonoBehaviour, coroutines and Invoke. Messages
-// (Awake, OnEnable, Start, Update, OnDisable, OnTriggerEnter2D, OnApplicationQuit) are sent by
-// EnginePlayer, found by name at any access level.
+// Stand-in for the Unity engine (not the engine): MonoBehaviour, coroutines, Invoke and
+// CancelInvoke. Messages (Awake, OnEnable, Start, Update, OnDisable, OnTriggerEnter2D,
+// OnApplicationQuit) are sent by EnginePlayer, found by name at any access level.
 using System.Collections;
 
 namespace UnityEngine
@@ -21,6 +21,8 @@ namespace UnityEngine
 
         public void Invoke(string methodName, float time) =>
             EnginePlayer.invokes.Add(new EnginePlayer.Invocation { owner = this, method = methodName, due = EnginePlayer.clock + time });
+
+        public void CancelInvoke(string methodName) => EnginePlayer.invokes.RemoveAll(i => i.owner == this && i.method == methodName);
     }
 
     public sealed class Coroutine
