@@ -46,7 +46,7 @@ public class CancerCellDefense : CancerCellBase
     {
         SetAttackCellAnim(eAttackCellStatus.Run);
         // Random.Range with ints excludes the top, so the blocked colour is one of values 0 to 4.
-        int value = UnityEngine.Random.Range(0, 5);
+        int value = UnityEngine.Random.Range(0, BattleData.cellMax);
         this.mCellAttributes = (CellAttributes)value;
         // The sprite swaps half a second later, once the Run animation has started, using whatever
         // colour is set by then.

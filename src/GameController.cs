@@ -60,7 +60,7 @@ public class GameController : MonoBehaviour
 
     private int mWave;
     private int mGold;
-    private int[] mBeadLevel = new int[5];
+    private int[] mBeadLevel = new int[BattleData.cellMax];
     private int mSkillEnergy;
     private Coroutine mRoundEndCoroutine;
     private Coroutine mAttackCoroutine;
@@ -178,7 +178,7 @@ public class GameController : MonoBehaviour
     /// </summary>
     private void ResetRound()
     {
-        mRoundValue = 3;
+        mRoundValue = BattleData.roundMax;
     }
 
     /// <summary>
@@ -746,9 +746,9 @@ public class GameController : MonoBehaviour
                     // 5; for example hp 1200 heals 12, and hp 300 heals 5. The heal is applied
                     // through the effect object, not here.
                     int treatmentValue = ccOther.hp / 100;
-                    if (treatmentValue < 5)
+                    if (treatmentValue < BattleData.treamtLeastValue)
                     {
-                        treatmentValue = 5;
+                        treatmentValue = BattleData.treamtLeastValue;
                     }
                     effect.Use(5).GetComponent<TreatmentEffectCtrl>().Set(ccTreatment.transform.position, ccOther, treatmentValue);
                 }
@@ -780,10 +780,10 @@ public class GameController : MonoBehaviour
 
                     // A splitting cell keeps 70% of its HP rounded down, and the child gets the
                     // same amount, with at least 1; for example 225 gives 157 each.
-                    int hp = (int)Mathf.Floor(cancerCellLeft.hp * 0.7f);
-                    if (hp < 1)
+                    int hp = (int)Mathf.Floor(cancerCellLeft.hp * BattleData.cancerCellSplitCoe);
+                    if (hp < BattleData.cancerCellSplitLowestHp)
                     {
-                        hp = 1;
+                        hp = BattleData.cancerCellSplitLowestHp;
                     }
                     cancerCellLeft.SplitEnd(hp);
 
@@ -1119,10 +1119,10 @@ public class GameController : MonoBehaviour
                 mCancerCellAppear = BattleData.instance.cancerCellAppear;
                 // Endless waves spawn one more cancer cell every three waves, capped at 5; for
                 // example wave 0 gives 1, wave 2 gives 2, and wave 14 and later give 5.
-                int cancerCellOut = (mWave + 1) / 3 + 1;
-                if (cancerCellOut > 5)
+                int cancerCellOut = (mWave + 1) / BattleData.cancerWaveCount + 1;
+                if (cancerCellOut > BattleData.cancerCellMax)
                 {
-                    cancerCellOut = 5;
+                    cancerCellOut = BattleData.cancerCellMax;
                 }
                 for (int i = 0; i < cancerCellOut; i++)
                 {
@@ -1183,7 +1183,7 @@ public class GameController : MonoBehaviour
             // With three or more treatment cells out, defense is set to 100 so that anything not
             // rolled as normal becomes a defense cell. mCancerCellAppear is a copy taken per game,
             // and normal grows by treatment/2 on every call while the condition holds.
-            if (CancerCellTreatment.treatmentCount >= 3)
+            if (CancerCellTreatment.treatmentCount >= BattleData.cancerCellTreatment)
             {
                 mCancerCellAppear.normal = mCancerCellAppear.normal + mCancerCellAppear.treatment / 2;
                 mCancerCellAppear.defense = 100;
@@ -1431,7 +1431,7 @@ public class GameController : MonoBehaviour
     /// </summary>
     private void UpdateUICellAbility()
     {
-        for (int i = 0; i < 5; i++)
+        for (int i = 0; i < BattleData.cellMax; i++)
         {
             UpdateUICellAbility(i);
         }

@@ -15,8 +15,8 @@ public class SkillEnergyCtrl : MonoBehaviour {
     /// 20 energy makes the skill usable and fills the gauge, and collection stops at 100, so the
     /// count may go past a full gauge.
     /// </summary>
-    private int mSkillEnergyUseMax = 20;
-    private int mSkillEnergyMax = 100;
+    private int mSkillEnergyUseMax = BattleData.skillEnergyUseMax;
+    private int mSkillEnergyMax = BattleData.skillEnergyMax;
     private eSkillEnergy mStatus;
 
     private bool mIsUseSkill = false;
