@@ -46,8 +46,7 @@ public class CancerCellDefense : CancerCellBase
     {
         SetAttackCellAnim(eAttackCellStatus.Run);
         // Random.Range with ints excludes the top, so the blocked colour is one of values 0 to 4.
-        int value = UnityEngine.Random.Range(0, BattleData.cellMax);
-        this.mCellAttributes = (CellAttributes)value;
+        this.mCellAttributes = (CellAttributes)UnityEngine.Random.Range(0, BattleData.cellMax);
         // The sprite swaps half a second later, once the Run animation has started, using whatever
         // colour is set by then.
         this.Invoke("ChangeBlockCellSprite", 0.5f);

@@ -333,8 +333,7 @@ public class GameController : MonoBehaviour
                 break;
             case "Friend":
                 // 連線
-                CellCtrl tempCell;
-                tempCell = hit.transform.GetComponentInParent<CellCtrl>();
+                CellCtrl tempCell = hit.transform.GetComponentInParent<CellCtrl>();
 
                 // Re-entering the current cell or a cell already in the chain does not add a link,
                 // so each cell is counted once.
@@ -867,7 +866,7 @@ public class GameController : MonoBehaviour
         {
             mIsMouseDown = true;
             mIsDark = false;
-            Vector2 mousePos = (Vector2)Camera.main.ScreenToWorldPoint(Input.mousePosition);
+            Vector2 mousePos = Camera.main.ScreenToWorldPoint(Input.mousePosition);
             Ray2D ray = new Ray2D(mousePos, Vector2.zero);
             RaycastHit2D hit = Physics2D.Raycast(ray.origin, ray.direction);
 
@@ -905,7 +904,7 @@ public class GameController : MonoBehaviour
     {
         if (Input.GetMouseButtonDown(0) && !TouchUGUI.IsTouch())
         {
-            Vector2 mousePos = (Vector2)Camera.main.ScreenToWorldPoint(Input.mousePosition);
+            Vector2 mousePos = Camera.main.ScreenToWorldPoint(Input.mousePosition);
             Ray2D ray = new Ray2D(mousePos, Vector2.zero);
             RaycastHit2D hit = Physics2D.Raycast(ray.origin, ray.direction);
 
@@ -923,7 +922,7 @@ public class GameController : MonoBehaviour
     private void OnMouseDraw()
     {
         Vector2 pos = lineCtrl.transform.position;
-        Vector2 nextPos = (Vector2)Camera.main.ScreenToWorldPoint(Input.mousePosition);
+        Vector2 nextPos = Camera.main.ScreenToWorldPoint(Input.mousePosition);
         lineCtrl.SetLineSize(Vector2.Distance(pos, nextPos));
         lineCtrl.transform.rotation = Quaternion.Euler(GetRotate(Camera.main.ScreenToWorldPoint(Input.mousePosition), lineCtrl.transform.position));
     }
@@ -974,14 +973,14 @@ public class GameController : MonoBehaviour
     /// </summary>
     private void SkillAttack(int cellIndex, CancerCellBase cancerCellTarget)
     {
-        CellAttributes cellIndex2 = (CellAttributes)cellIndex;
+        CellAttributes cellAttributes = (CellAttributes)cellIndex;
         CellCtrl ctrl = null;
         // A skill attack builds skillEnergyCount free cells of the chosen element that start at
         // its skillPos, and attacks with them as a chain.
         for (int i = 0; i < BattleData.instance.skillEnergyCount; i++)
         {
             ctrl = obj.Get(1).GetComponent<CellCtrl>();
-            ctrl.SetCell(battleData.cellAbility[cellIndex].skillPos, GetCellSprite(cellIndex2), cellIndex2);
+            ctrl.SetCell(battleData.cellAbility[cellIndex].skillPos, GetCellSprite(cellAttributes), cellAttributes);
             cellAL.Add(ctrl);
         }
         mCurrentCell = ctrl;
@@ -1137,8 +1136,7 @@ public class GameController : MonoBehaviour
 
     private CancerCellBase CreateCancerCell(int hp, int pointIndex, int role)
     {
-        CancerCellBase cc = CreateCancerCell(hp, 1, pointIndex, role);
-        return cc;
+        return CreateCancerCell(hp, 1, pointIndex, role);
     }
 
     /// <summary>
@@ -1163,7 +1161,7 @@ public class GameController : MonoBehaviour
         if (pointIndex == -1)
         {
             int rnd = Random.Range(0, temp.Count);
-            index = (int)temp.ToArray()[rnd];
+            index = (int)temp[rnd];
         }
         else
         {
@@ -1215,8 +1213,7 @@ public class GameController : MonoBehaviour
         if (hp == 0)
         {
             // Default endless HP grows linearly with the wave: wave 0 gives 225, wave 3 gives 900.
-            int tempHP = 225 * (mWave + 1);
-            cancerCellBase.SetCancerCell(index, tempHP);
+            cancerCellBase.SetCancerCell(index, 225 * (mWave + 1));
         }
         else
         {
@@ -1310,9 +1307,9 @@ public class GameController : MonoBehaviour
     {
         for (int i = 0; i < attackTarget.Count; i++)
         {
-            if (point[(int)attackTarget.ToArray()[i]].isBoss)
+            if (point[(int)attackTarget[i]].isBoss)
             {
-                point[(int)attackTarget.ToArray()[i]].bossCtrl.Injure(cellAttributes, atk);
+                point[(int)attackTarget[i]].bossCtrl.Injure(cellAttributes, atk);
             }
         }
     }
@@ -1573,7 +1570,7 @@ public class GameController : MonoBehaviour
     {
         // Attack and skill values scale linearly with level: level index 2 gives 3 times the base
         // value.
-        return (mBeadLevel[i] + 1) * BattleData.instance.cellAbility[i].atkValue; ;
+        return (mBeadLevel[i] + 1) * BattleData.instance.cellAbility[i].atkValue;
     }
 
     /// <summary>
@@ -1581,7 +1578,7 @@ public class GameController : MonoBehaviour
     /// </summary>
     public int GetCellSkill(int i)
     {
-        return (mBeadLevel[i] + 1) * BattleData.instance.cellAbility[i].skillValue; ;
+        return (mBeadLevel[i] + 1) * BattleData.instance.cellAbility[i].skillValue;
     }
 
     /// <summary>

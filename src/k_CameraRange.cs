@@ -9,7 +9,7 @@ public class K_CameraRange : MonoBehaviour {
 	void Start () {
 
         float targetaspect = 0.5625f; // Target Ratio (Width/Height)
-        float windowaspect = (float)Screen.width / (float)Screen.height; // window aspect : Current Ratio
+        float windowaspect = (float)Screen.width / Screen.height; // window aspect : Current Ratio
 		float scaleheight = windowaspect / targetaspect; // Zoom ratio = (Current ratio / target ratio)
 		
 		Camera camera = GetComponent<Camera>();
