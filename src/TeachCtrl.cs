@@ -18,8 +18,8 @@ public class TeachCtrl : MonoBehaviour
     /// </summary>
     private readonly TeachTextData[][] mTeachTextData = new TeachTextData[][]
     {
-    #region HELL_CANCER_CELL_SET
-    // HELL_CANCER_CELL_SET
+    #region TEACH_PAGE_0
+    // TEACH_PAGE_0
         new TeachTextData[]
         {
             new TeachTextData("Teach_0_0",      9,      0,      620,    60,     TeachAlignment.Mid),
@@ -28,8 +28,8 @@ public class TeachCtrl : MonoBehaviour
             new TeachTextData("Teach_0_3",      12,     -400,   -670,   40,     TeachAlignment.Left)
         },
     #endregion
-    #region BLANK_CANCER_CELL_1
-    // BLANK_CANCER_CELL_1
+    #region TEACH_PAGE_1
+    // TEACH_PAGE_1
         new TeachTextData[]
         {
             new TeachTextData("Teach_Title",    7,      0,      620,    60,     TeachAlignment.Mid),
@@ -41,8 +41,8 @@ public class TeachCtrl : MonoBehaviour
             new TeachTextData("Teach_1_4",      17,     -190,   -648,   35,     TeachAlignment.Left),
         },
     #endregion
-    #region BLANK_CANCER_CELL_2
-    // BLANK_CANCER_CELL_2
+    #region TEACH_PAGE_2
+    // TEACH_PAGE_2
         new TeachTextData[]
         {
             new TeachTextData("Teach_Title",    7,      0,      620,    60,     TeachAlignment.Mid),
@@ -53,8 +53,8 @@ public class TeachCtrl : MonoBehaviour
             new TeachTextData("Teach_2_3",      21,     -15,    -648,   35,     TeachAlignment.Left),
         },
     #endregion
-    #region BLANK_CANCER_CELL_3
-    // BLANK_CANCER_CELL_3
+    #region TEACH_PAGE_3
+    // TEACH_PAGE_3
         new TeachTextData[]
         {
             new TeachTextData("Teach_Title",    7,      0,      620,    60,     TeachAlignment.Mid),
@@ -65,8 +65,8 @@ public class TeachCtrl : MonoBehaviour
             new TeachTextData("Teach_3_3",      25,     160,    -648,   35,     TeachAlignment.Left),
         },
     #endregion
-    #region BLANK_CANCER_CELL_4
-    // BLANK_CANCER_CELL_4
+    #region TEACH_PAGE_4
+    // TEACH_PAGE_4
         new TeachTextData[]
         {
             new TeachTextData("Teach_Title",    7,      0,      620,    60,     TeachAlignment.Mid),
@@ -77,8 +77,8 @@ public class TeachCtrl : MonoBehaviour
             new TeachTextData("Teach_4_3",      29,     5,      -648,   35,     TeachAlignment.Right),
         },
     #endregion
-    #region BLANK_CANCER_CELL_5
-    // BLANK_CANCER_CELL_5
+    #region TEACH_PAGE_5
+    // TEACH_PAGE_5
         new TeachTextData[]
         {
             new TeachTextData("Teach_Title",    7,      0,      620,    60,     TeachAlignment.Mid),
@@ -136,17 +136,17 @@ public class TeachCtrl : MonoBehaviour
 
     private void UpdateText()
     {
-        TeachTextData[] _tdNum = mTeachTextData[teachPageIndex];
+        TeachTextData[] pageTextData = mTeachTextData[teachPageIndex];
 
         // Text slots beyond the page's entry count are disabled, so teachTexts needs as many slots
         // as the longest page (seven).
         for (int i = 0; i < teachTexts.Length; i++)
         {
-            if (i < _tdNum.Length)
+            if (i < pageTextData.Length)
             {
                 Text _text = teachTexts[i];
                 _text.enabled = true;
-                TeachTextData _td = _tdNum[i];
+                TeachTextData _td = pageTextData[i];
                 LanguageThis.SetLanguageText(_text, _td.tag, _td.index);
                 _text.fontSize = _td.size;
                 _text.rectTransform.anchoredPosition = new Vector2(_td.x, _td.y);
