@@ -5,15 +5,15 @@ using Example;
 using UnityEngine;
 using Xunit;
 
-/// <summary>One test per job of DESIGN.md "The jobs", played through the example's commands.</summary>
-public class JobTests
+/// <summary>One test per thing the game does, played through the example's commands.</summary>
+public class PlayTests
 {
     static GameController gc => Play.gc;
 
     static bool Exists(string name) => EnginePlayer.sceneObjects.Any(o => o.name == name);
 
     [Fact]
-    public void Job01_TitleLoadsBattleUnderTheCover()
+    public void TitleLoadsBattleUnderTheCover()
     {
         Play.New();
         K_ClientData.instance.SetLanguage(Language.English);
@@ -34,7 +34,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job02_TutorialPagesUntilFinishedOnceAndReopensFromSettings()
+    public void TutorialPagesUntilFinishedOnceAndReopensFromSettings()
     {
         GamePlayer player = Play.New();
         K_ClientData.instance.SetLanguage(Language.English);
@@ -60,7 +60,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job03_ModeSelectShowsModesAndStagesAndStartsAStage()
+    public void ModeSelectShowsModesAndStagesAndStartsAStage()
     {
         GamePlayer player = Play.Battle();
         K_PlayerData.instance.endlessHighestWave[(int)CancerCellMode.Classic] = 4;
@@ -82,7 +82,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job04_ChainAttacksTheCancerCellAndTheBoardRefills()
+    public void ChainAttacksTheCancerCellAndTheBoardRefills()
     {
         GamePlayer player = Play.Stage(1, (21, 0, 200));
         Play.Paint(CellAttributes.Fire, (1, 0, CellAttributes.Water), (2, 0, CellAttributes.Water), (5, 0, CellAttributes.Wood));
@@ -110,7 +110,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job05_WaterFreezesTheTreatmentCellSoItDoesNotHeal()
+    public void WaterFreezesTheTreatmentCellSoItDoesNotHeal()
     {
         GamePlayer player = Play.Stage(1, (0, 1, 200));
         Play.Paint(CellAttributes.Fire, (1, 0, CellAttributes.Water));
@@ -121,7 +121,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job06_EnemyTurnHealsSwitchesThawsSplitsAndAFullBoardEndsTheGame()
+    public void EnemyTurnHealsSwitchesThawsSplitsAndAFullBoardEndsTheGame()
     {
         GamePlayer player = Play.Stage(1, Enumerable.Range(0, 25).Select(i => (i, i < 2 ? 2 - i : 0, 100)).ToArray());
         int switches = 0;
@@ -144,7 +144,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job07_StageGoldBuysUpgradesThatRaiseTheAttack()
+    public void StageGoldBuysUpgradesThatRaiseTheAttack()
     {
         GamePlayer player = Play.Stage(3, (24, 0, 200));
         Assert.Contains("Gold \"3\"", player.Screen());
@@ -160,7 +160,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job08_PerfectEnergyFillsTheGaugeForASkillAttack()
+    public void PerfectEnergyFillsTheGaugeForASkillAttack()
     {
         GamePlayer player = Play.Stage(1, (20, 0, 500));
         Play.Paint(CellAttributes.Fire, Enumerable.Range(0, 20).Select(i => (i / 7, i % 7, CellAttributes.Water)).ToArray());
@@ -179,7 +179,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job09_StageClearAndNewRecordAreSavedAndReported()
+    public void StageClearAndNewRecordAreSavedAndReported()
     {
         GamePlayer player = Play.Battle();
         player.Run("mode 0");
@@ -211,7 +211,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job10_SettingsConfirmGameOverAndRestartLeadBackToTheModePanel()
+    public void SettingsConfirmGameOverAndRestartLeadBackToTheModePanel()
     {
         GamePlayer player = Play.Stage(1, (0, 0, 1));
         Assert.Contains("Shown: SettingPanel", player.Run("setting"));
@@ -234,7 +234,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job11_SavedDataSurvivesQuitAndRestart()
+    public void SavedDataSurvivesQuitAndRestart()
     {
         GamePlayer player = Play.Battle();
         K_PlayerData.instance.SetStageProgressMax(3);
@@ -257,7 +257,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job12_Benchmark03SpawnsItsLabelsWithEitherRenderer()
+    public void Benchmark03SpawnsItsLabelsWithEitherRenderer()
     {
         Assert.Contains("12 x TextMeshPro \"@\"", Play.New(scene: "Benchmark03", spawnType: 0).Screen());
         Assert.Contains("12 x TextMesh \"@\"", Play.New(scene: "Benchmark03", spawnType: 1).Screen());
